@@ -30,6 +30,7 @@ public class AirBalloon : MonoBehaviour {
 	private void Update() {
 		timer += Time.deltaTime;
 		if (timer > delay) {
+			timer = 0;		// Once: a coroutine each frame would keep putting off the level load.
 			StartCoroutine(ReturnToMainMenu() );
 		}
 	}

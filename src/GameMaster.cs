@@ -115,6 +115,7 @@ public class GameMaster : MonoBehaviour
 	public string AdUnitID_Banner;
 	public string AdUnitID_Interstitial;
     public float delay_AdUnitID_Interstitial = 1f;
+    public string urlPurchaseReg = "http://zenvedor.example/unity/purchasereg.php";
     private int delayFrameLoadLevel = 3;
     private int counterFrameLoadLevel;
     private bool isLoadLevel;
@@ -796,7 +797,7 @@ public class GameMaster : MonoBehaviour
 
     public void SendMailPurchase(PurchaseInfo purchaseInfo, string message, bool fake)
     {
-        string url = "http://zenvedor.example/unity/purchasereg.php";
+        string url = urlPurchaseReg;
 
         WWWForm formp = new WWWForm();
 

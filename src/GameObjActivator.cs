@@ -46,7 +46,7 @@ public class GameObjActivator : MonoBehaviour
 		}
 	}
 	
-    public void SetActivation(GameObject obj, float delay, bool isAfterLoadingLevel)
+    public void SetActivation(GameObject obj, float delay, bool isAfterLoadingLevel = false)
 	{
 		// Only a zero delay that does not wait for loading is applied at once. Every other request
 		// waits for at least one Update.

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIMedals : MonoBehaviour
+{
+    public static bool isFlash;         // Мигание счетчика медалей после покупки.
+}
