@@ -278,10 +278,12 @@ public class GameMasterTests : GameTest
         gm.urlPurchaseReg = "http://127.0.0.1:" + port + "/purchasereg.php";
         PurchaseInfo purchase = new PurchaseInfo { orderId = "order1", productId = "medals_5000", purchasePayload = "load", purchaseState = "0", purchaseTime = 42 };
         gm.SendMailPurchase(purchase, "hello", false);
-        for (int i = 0; i < 50; i++)
-        {
-            Engine.Frame(Scene.frameTime);
+        for (int i = 0; i < 300 && ! received.IsCompleted; i++)
             Thread.Sleep(20);
+        for (int i = 0; i < 20; i++)
+        {
+            Thread.Sleep(20);
+            Engine.Frame(Scene.frameTime);
         }
         listener.Stop();
         Assert.Equal("key=PURCHASE_REG_KEY&gameId=Knight+Adventure&orderId=order1&productId=medals_5000&purchasePayload=load"
