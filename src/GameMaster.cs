@@ -494,11 +494,10 @@ public class GameMaster : MonoBehaviour
         int totalScores = UIGameResult.scoresLevel + UIGameResult.scoresDaisy;
         
         PlayerData.medals += UIGameResult.medals;       // Во все медали записываем медали за пройденный /или нет/ уровень.
-        // Even though the stored value is described as a best score, a run that beats the stored
-        // total adds to it instead of replacing it.
+        // The stored value is the best score: a run that beats it replaces it.
         if (totalScores > PlayerData.scores)            // Очки за все прохождения игры.
         {
-            PlayerData.scores += UIGameResult.scoresLevel + UIGameResult.scoresDaisy;
+            PlayerData.scores = UIGameResult.scoresLevel + UIGameResult.scoresDaisy;
         }
         
         LumosAnalytics.RecordEvent("Medals get", (float)UIGameResult.medals);

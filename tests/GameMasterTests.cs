@@ -128,6 +128,7 @@ public class GameMasterTests : GameTest
         Start();
         Play("Pikelot", 1);
         gm.cntDaisy = 3;
+        PlayerData.scores = 1000;           // A lower best is replaced, not added to.
         gm.DestructionStop();
         gm.destructionDistance = 15;        // A gap of 5: neither Lucky nor Champion.
         gm.Finish(true);
