@@ -497,11 +497,11 @@ public class GameMaster : MonoBehaviour
         // The stored value is the best score: a run that beats it replaces it.
         if (totalScores > PlayerData.scores)            // Очки за все прохождения игры.
         {
-            PlayerData.scores = UIGameResult.scoresLevel + UIGameResult.scoresDaisy;
+            PlayerData.scores = totalScores;
         }
         
-        LumosAnalytics.RecordEvent("Medals get", (float)UIGameResult.medals);
-        LumosAnalytics.RecordEvent("Medals All", (float)PlayerData.medals);
+        LumosAnalytics.RecordEvent("Medals get", UIGameResult.medals);
+        LumosAnalytics.RecordEvent("Medals All", PlayerData.medals);
         
         UIGameResult.isFinished = isFinished;
 
@@ -796,8 +796,6 @@ public class GameMaster : MonoBehaviour
 
     public void SendMailPurchase(PurchaseInfo purchaseInfo, string message, bool fake)
     {
-        string url = urlPurchaseReg;
-
         WWWForm formp = new WWWForm();
 
         formp.AddField("key", "PURCHASE_REG_KEY");
@@ -811,7 +809,7 @@ public class GameMaster : MonoBehaviour
         formp.AddField("message", message);
         formp.AddField("title", fake ? "False purchase" : "New purchase!");
         
-        StartCoroutine(SendMail(url, formp));
+        StartCoroutine(SendMail(urlPurchaseReg, formp));
     }
  
     public IEnumerator SendMail(string url, WWWForm formp)
@@ -821,7 +819,7 @@ public class GameMaster : MonoBehaviour
         
         // The server is expected to answer "1". Any other reply is only logged, and nothing
         // retries.
-        string result = "" + web.text.Trim().ToUpper();
+        string result = web.text.Trim().ToUpper();
         if (result != "1")
         {
             Debug.LogWarning("Email didn`t send (" + web.text + ")");
