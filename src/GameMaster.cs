@@ -681,12 +681,12 @@ public class GameMaster : MonoBehaviour
         return result;
     }
 
-    public void SetCameraPosition(Transform target, float distance1, float moveToDistance1)
+    public void SetCameraPosition(Transform target, float distance, float moveToDistance)
     {
         Camera2D cam2D = mainCamera.GetComponent<Camera2D>();
         cam2D.target = target;
-        cam2D.distance = distance1;
-        cam2D.moveToDistance = moveToDistance1;
+        cam2D.distance = distance;
+        cam2D.moveToDistance = moveToDistance;
     }
     
     public void DestructionStop()
